@@ -26,17 +26,26 @@ namespace ATV71Dtm.Services.Common.Tests
         /// </summary>
         private class DriveParametersManager : RsxParametersManagerBrick
         {
+            /// <summary>
+            /// Initializes the members.
+            /// </summary>
             public void Initialize()
             {
                 this.InitializeMembers();
             }
 
+            /// <summary>
+            /// Marks the data set modified.
+            /// </summary>
             public void MarkModified()
             {
                 this.SetDataSetModified();
             }
         }
 
+        /// <summary>
+        /// J1: valid only for a file whose MD5 is one of the keys; an empty path, a missing file or a key that is only a prefix are not.
+        /// </summary>
         [Fact]
         public void ValidateChecksum_AcceptsOnlyAFileWhoseMd5IsAKey()
         {
@@ -58,6 +67,9 @@ namespace ATV71Dtm.Services.Common.Tests
             }
         }
 
+        /// <summary>
+        /// J2: creators and static calls on one kernel share a counter; another kernel has its own.
+        /// </summary>
         [Fact]
         public void GetNewId_SharesOneCounterPerKernel()
         {
@@ -72,6 +84,9 @@ namespace ATV71Dtm.Services.Common.Tests
             Assert.Equal("0", SimpleUniqueIdCreator._GetNewId(new Kernel("ATV71")));
         }
 
+        /// <summary>
+        /// J3: members initialized once the extra-data model is registered; DataSetState changed only once the topology is initialized.
+        /// </summary>
         [Fact]
         public void SetDataSetModified_ChangesDataSetStateOnceTopologyIsInitialized()
         {
@@ -95,6 +110,9 @@ namespace ATV71Dtm.Services.Common.Tests
             Assert.Equal("VALID_MODIFIED", theDataSetState.AsString());
         }
 
+        /// <summary>
+        /// J4: releasing drops the driver and hands on to the base.
+        /// </summary>
         [Fact]
         public void Release_DropsTheDriverAndHandsOnToTheBase()
         {
