@@ -52,18 +52,18 @@ namespace ATV71Dtm.Services.Common.Common
 
             if (first != null && second != null)
             {
-                using (IEnumerator<byte> firste = first.GetEnumerator())
-                using (IEnumerator<byte> seconde = second.GetEnumerator())
+                using (IEnumerator<byte> firstEnumerator = first.GetEnumerator())
+                using (IEnumerator<byte> secondEnumerator = second.GetEnumerator())
                 {
-                    while (firste.MoveNext())
+                    while (firstEnumerator.MoveNext())
                     {
-                        if (!(seconde.MoveNext() && comparer.Equals(firste.Current, seconde.Current)))
+                        if (!(secondEnumerator.MoveNext() && comparer.Equals(firstEnumerator.Current, secondEnumerator.Current)))
                         {
                             return false;
                         }
                     }
 
-                    if (seconde.MoveNext())
+                    if (secondEnumerator.MoveNext())
                     {
                         return false;
                     }
