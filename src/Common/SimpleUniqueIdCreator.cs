@@ -134,8 +134,7 @@ namespace ATV71Dtm.Services.Common.Common
 
         private static InternalIdCreator _GetInternalIdCreator(IKernel kernel)
         {
-            InternalIdCreator theInternalIdCreator = _GetPersistentInternalIdCreator(kernel);
-            return theInternalIdCreator;
+            return _GetPersistentInternalIdCreator(kernel);
         }
 
         /// <summary>
@@ -145,9 +144,7 @@ namespace ATV71Dtm.Services.Common.Common
         /// <returns>internal id creator</returns>
         private static InternalIdCreator _GetPersistentInternalIdCreator(IKernel kernel)
         {
-            InternalIdCreator theInternalIdCreator = (InternalIdCreator)DataStorageTools._GetDtmDataWithCreate(kernel, _SimpleIdCreatorId, new DataStorageTools.DataParameterLessCreatorDefault(_CreatePersistentInternalIdCreator));
-                                                                         
-            return theInternalIdCreator;
+            return (InternalIdCreator)DataStorageTools._GetDtmDataWithCreate(kernel, _SimpleIdCreatorId, new DataStorageTools.DataParameterLessCreatorDefault(_CreatePersistentInternalIdCreator));
         }
 
         /// <summary>
@@ -156,8 +153,7 @@ namespace ATV71Dtm.Services.Common.Common
         /// <returns>An instance of internale id creator</returns>
         private static InternalIdCreator _CreatePersistentInternalIdCreator()
         {
-            InternalIdCreator theInternalIdCreator = new InternalIdCreator();
-            return theInternalIdCreator;
+            return new InternalIdCreator();
         }
         #endregion // SimpleUniqueIdCreator methods end
     }
